@@ -2,38 +2,37 @@
 using System;
 using System.Collections.Generic;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public class GUIText : Component
 {
-    public class GUIText : Component
+    public string text;
+}
+
+public static class Input
+{
+    public static readonly Dictionary<string, float> virtualInputs = new Dictionary<string, float>();
+
+    public static float GetAxis(string axisName)
     {
-        public string text;
+        return virtualInputs.GetValueOrDefault(axisName);
     }
 
-    public static class Input
+    public static bool GetButton(string buttonName)
     {
-        public static readonly Dictionary<string, float> virtualInputs = new Dictionary<string, float>();
-
-        public static float GetAxis(string axisName)
-        {
-            return virtualInputs.GetValueOrDefault(axisName);
-        }
-
-        public static bool GetButton(string buttonName)
-        {
-            return GetAxis(buttonName) != 0;
-        }
+        return GetAxis(buttonName) != 0;
     }
+}
 
-    public static class Time
-    {
-        public static float deltaTime;
-    }
+public static class Time
+{
+    public static float deltaTime;
+}
 
-    public static class Debug
+public static class Debug
+{
+    public static void Log(object message)
     {
-        public static void Log(object message)
-        {
-            Console.WriteLine(message);
-        }
+        Console.WriteLine(message);
     }
 }
