@@ -140,8 +140,8 @@ public class Car : MonoBehaviour
             var relativeForcePosition = new Vector3(0, 0, 0);
             relativeForcePosition.x = this.smoothSidewaysSlip / 5;
             relativeForcePosition.x = Mathf.Sign(relativeForcePosition.x) * -1 * relativeForcePosition.x*relativeForcePosition.x;
-            var sideStiffnessSpeed = ((BoxCollider)GetComponent<Collider>()).size.x / 2;
-            relativeForcePosition.x = Mathf.Clamp(relativeForcePosition.x, -sideStiffnessSpeed, sideStiffnessSpeed);
+            var halfCarWidth = ((BoxCollider)GetComponent<Collider>()).size.x / 2;
+            relativeForcePosition.x = Mathf.Clamp(relativeForcePosition.x, -halfCarWidth, halfCarWidth);
 
             Vector3 forcePosition = gameObject.GetComponent<Rigidbody>().position + gameObject.GetComponent<Rigidbody>().rotation * relativeForcePosition;
             downPressure = transform.TransformDirection(downPressure);
