@@ -4,7 +4,7 @@ using UnityEngine;
 [Serializable]
 public class Car : MonoBehaviour
 {
-    private float minRpm = 1500*0;
+    private float minRpm = 0;
 
     public float motorMinTorque = 300;
 
@@ -32,11 +32,11 @@ public class Car : MonoBehaviour
 
     private float smoothForwardSlip;
 
-    public float massCenterY = 0.1f*-1;
+    public float massCenterY = -0.1f;
 
     public float downPressureFactor = 0.5f;
 
-    private float maxDownPressureForce = 1500*-1;
+    private float maxDownPressureForce = -1500;
 
     public float differentialRatio = 3.42f;
 
