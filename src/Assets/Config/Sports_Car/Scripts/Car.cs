@@ -113,9 +113,7 @@ public class Car : MonoBehaviour
             if (((WheelCollider)wheel.collider).isGrounded)
             {
                 numWheelsGrounded++;
-                var wheelHit = new WheelHit();				
-                WheelCollider wheelCollider = (WheelCollider)wheel.collider;				
-                wheelCollider.GetGroundHit(out wheelHit);
+                ((WheelCollider)wheel.collider).GetGroundHit(out WheelHit wheelHit);
                 sideSlip += wheelHit.sidewaysSlip;
                 forwardSlip += wheelHit.forwardSlip;
             }

@@ -63,8 +63,7 @@ public class Wheel : MonoBehaviour
     public void AdjustFriction(float brake, Vector3 relativeCarVelocity)
     {
         float forwardSlip = 0;
-        var wheelHit = new WheelHit();
-        if (this.wheelCollider.GetGroundHit(out wheelHit))
+        if (this.wheelCollider.GetGroundHit(out WheelHit wheelHit))
         {
             forwardSlip = wheelHit.forwardSlip * (!this.frontWheel ? 1 : -1);            
         }
