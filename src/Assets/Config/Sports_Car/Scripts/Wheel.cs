@@ -74,25 +74,19 @@ public class Wheel : MonoBehaviour
         {
             friction = 1 / (forwardSlip * 10 + 1);
             friction = Mathf.Clamp01(friction);
-            var stiffnessForward = friction;
-            var stiffnessSide = Mathf.Pow(friction, 4);
-
             var curve = this.wheelCollider.forwardFriction;
-            curve.stiffness = stiffnessForward;
+            curve.stiffness = friction;
             this.wheelCollider.forwardFriction = curve;
             curve = this.wheelCollider.sidewaysFriction;
-            curve.stiffness = stiffnessSide;
+            curve.stiffness = Mathf.Pow(friction, 4);
             this.wheelCollider.sidewaysFriction = curve;
         }
         else { 
-            var stiffnessForward = 1;
-            var stiffnessSide = 1;
-
             var curve = this.wheelCollider.forwardFriction;
-            curve.stiffness = stiffnessForward;
+            curve.stiffness = 1;
             this.wheelCollider.forwardFriction = curve;
             curve = this.wheelCollider.sidewaysFriction;
-            curve.stiffness = stiffnessSide;
+            curve.stiffness = 1;
             this.wheelCollider.sidewaysFriction = curve;
         }            
     }
