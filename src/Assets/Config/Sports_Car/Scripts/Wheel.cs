@@ -65,7 +65,7 @@ public class Wheel : MonoBehaviour
         float forwardSlip = 0;
         if (this.wheelCollider.GetGroundHit(out WheelHit wheelHit))
         {
-            forwardSlip = wheelHit.forwardSlip * (!this.frontWheel ? 1 : -1);            
+            forwardSlip = wheelHit.forwardSlip * (this.frontWheel ? -1 : 1);            
         }
 
         forwardSlip = Mathf.Abs(forwardSlip) * forwardSlip;
