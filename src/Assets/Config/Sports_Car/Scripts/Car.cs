@@ -131,11 +131,11 @@ public class Car : MonoBehaviour
 
         if (numWheelsGrounded != 0)
         {
-            Vector3 downPressure = new Vector3(0, 0, 0);
+            Vector3 downPressure = Vector3.zero;
             downPressure.y = Mathf.Pow(gameObject.GetComponent<Rigidbody>().velocity.magnitude, 1.2f) * -1 * this.downPressureFactor;
             downPressure.y = Mathf.Max(downPressure.y, this.maxDownPressureForce);
 
-            var relativeForcePosition = new Vector3(0, 0, 0);
+            var relativeForcePosition = Vector3.zero;
             relativeForcePosition.x = this.smoothSidewaysSlip / 5;
             relativeForcePosition.x = Mathf.Sign(relativeForcePosition.x) * -1 * relativeForcePosition.x*relativeForcePosition.x;
             var halfCarWidth = ((BoxCollider)GetComponent<Collider>()).size.x / 2;
